@@ -599,6 +599,12 @@ namespace AutoCompleteHTMLTags_CSharp
                 EnteredKey = "";
             }
         }
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            base.OnControlRemoved(e);
+            // The removed popup may keep the keyboard focus, so the editor takes it back.
+            this.Focus();
+        }
         void CodeCompleteBox_KeyDown(object sender, KeyEventArgs e)
         {
             Int32 strlength;

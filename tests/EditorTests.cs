@@ -82,5 +82,24 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Assert.True(Popup.Visible && editor.Controls.Contains(Popup));
             Assert.Contains("size", Popup.Items.Cast<string>());
         }
+
+        [Fact]
+        public void ClosingThePopupGivesTheKeyboardBackToTheEditor()
+        {
+            Type("t\x1b((");
+            Assert.Equal("t(())", editor.Text);
+            Assert.Equal(3, editor.SelectionStart);
+            editor.Text = "";
+            Type("<t");
+            Key(Keys.Down, '\0');
+            Key(Keys.Down, '\0');
+            Key(Keys.Down, '\0');
+            Type("\r>y\r</p\x1b>");
+            Assert.Equal("<th>y\n</p></th>", editor.Text);
+            Assert.Equal(10, editor.SelectionStart);
+            editor.Text = "";
+            Type("<b\x1b></b\x1b>");
+            Assert.Equal("<b></b></b>", editor.Text);
+        }
     }
 }
