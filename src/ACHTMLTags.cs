@@ -562,9 +562,6 @@ namespace AutoCompleteHTMLTags_CSharp
                         EnteredKey = "";
                     }
                     Is_SpaceBarKeyPressed = false;
-                    // Runs before OnKeyUp, which then finds EnteredString empty and does not trim
-                    // it.
-                    EnteredString = "";
                     break;
                 default:
                     break;
@@ -615,14 +612,11 @@ namespace AutoCompleteHTMLTags_CSharp
                     {
                         if (EnteredKey != "")
                         {
-                            // A space is passed to the editor only when the selected item differs
-                            // from what was typed; the popup keeps focus.
-                            if (CodeCompleteBox.SelectedItem.ToString() != EnteredKey)
-                            {
-                                strlength = this.SelectionStart;
-                                this.Text = this.Text.Insert(strlength, " ");
-                                this.SelectionStart = strlength + " ".Length;
-                            }
+                            // The list box does not pass the space on, so it is typed into the
+                            // editor here.
+                            strlength = this.SelectionStart;
+                            this.Text = this.Text.Insert(strlength, " ");
+                            this.SelectionStart = strlength + " ".Length;
                         }
                     }
                     break;
@@ -764,15 +758,6 @@ namespace AutoCompleteHTMLTags_CSharp
                         {
                             CodeCompleteBox.SelectedItem = strCompbox_item;
                             break;
-                        }
-                    }
-                    // Shortens the gathered name to a listed tag it starts with; later, longer
-                    // matches in the list win.
-                    for (int i = 0; i < tagslist.Length; i++)
-                    {
-                        if (EnteredString.StartsWith(tagslist[i]))
-                        {
-                            EnteredString = tagslist[i];
                         }
                     }
                 }
@@ -1010,15 +995,12 @@ namespace AutoCompleteHTMLTags_CSharp
                         {
                             if (tagslist[j] == strCompbox_item)
                             {
+                                // The rest follows the letters typed since the popup opened.
                                 // Example: typed "ta", selected "table" gives tagRest "ble",
                                 // inserts "ble></table>", and the caret goes right after the ">".
-                                tagRest = strCompbox_item.Replace(EnteredString, "");
+                                tagRest = strCompbox_item.StartsWith(EnteredKey) ? strCompbox_item.Remove(0, EnteredKey.Length) : strCompbox_item;
                                 this.Text = this.Text.Insert(strlength, tagRest + "></" + strCompbox_item + ">");
                                 this.SelectionStart = strlength + tagRest.Length + 1;
-                            }
-                            if (EnteredString.StartsWith(tagslist[j]))
-                            {
-                                EnteredString = tagslist[j];
                             }
                         }
                         EnteredKey = "";

@@ -101,5 +101,31 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Type("<b\x1b></b\x1b>");
             Assert.Equal("<b></b></b>", editor.Text);
         }
+
+        [Fact]
+        public void GreaterThanInThePopupCompletesTheTypedTag()
+        {
+            Type("<t>");
+            Assert.Equal("<title></title>", editor.Text);
+            Assert.Equal(7, editor.SelectionStart);
+            editor.Text = "";
+            Type("<img src=\"a\">");
+            Assert.DoesNotContain("</i>", editor.Text);
+        }
+
+        [Fact]
+        public void SpaceInThePopupIsTyped()
+        {
+            Type("<div class");
+            Assert.Equal("<div class", editor.Text);
+        }
+
+        [Fact]
+        public void BackspaceInTheEditorTrimsTheTagName()
+        {
+            Type("<dx\x1b\biv\x1b>");
+            Assert.Equal("<div></div>", editor.Text);
+            Assert.Equal(5, editor.SelectionStart);
+        }
     }
 }
