@@ -72,6 +72,13 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
                 Key(char.IsLetterOrDigit(ch) || ch <= ' ' ? (Keys)char.ToUpper(ch) : Keys.OemPeriod, ch);
         }
 
+        private void Click(int index)
+        {
+            Rectangle r = Popup.GetItemRectangle(index);
+            Send(Popup, 0x201, 1, (r.Y + 3) << 16 | (r.X + 5));
+            Send(Popup, 0x202, 0, (r.Y + 3) << 16 | (r.X + 5));
+        }
+
         [Fact]
         public void StartOpensTheWindowWithTheFormsLists()
         {
@@ -81,6 +88,134 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Type("s");
             Assert.True(Popup.Visible && editor.Controls.Contains(Popup));
             Assert.Contains("size", Popup.Items.Cast<string>());
+        }
+
+        [Fact]
+        public void ALowercaseLetterOpensThePopupOfItsKeywords()
+        {
+            Type("<t");
+            Assert.True(editor.Controls.Contains(Popup));
+            Assert.Equal(editor.KeywordsList.Where(k => k.StartsWith("t")), Popup.Items.Cast<string>());
+            Assert.Equal("title", Popup.SelectedItem);
+            Assert.Equal(editor.getWidth(), Popup.Width);
+            Assert.True(Popup.Top > editor.GetPositionFromCharIndex(1).Y);
+            Type("a");
+            Assert.Equal("<ta", editor.Text);
+            Assert.Equal("table", Popup.SelectedItem);
+            Type("\x1bzT");
+            Assert.False(editor.Controls.Contains(Popup));
+            Assert.Equal("<tazT", editor.Text);
+        }
+
+        [Fact]
+        public void GetHeightGrowsWithTheItems()
+        {
+            Assert.Equal(9, editor.getHeight());
+            Popup.Items.AddRange(new object[] { "a", "b", "c" });
+            Assert.Equal(49, editor.getHeight());
+            Popup.Items.AddRange(Enumerable.Range(0, 13).Select(i => (object)i.ToString()).ToArray());
+            Assert.Equal(219, editor.getHeight());
+        }
+
+        [Fact]
+        public void ThePopupGoesAboveTheCaretNearTheBottomEdge()
+        {
+            editor.Text = new string('\n', 21);
+            editor.SelectionStart = 21;
+            Type("t");
+            Assert.True(Popup.Top < editor.GetPositionFromCharIndex(21).Y);
+        }
+
+        [Fact]
+        public void EnterPutsInTheRestOfTheSelectedKeyword()
+        {
+            Type("<ta\r");
+            Assert.Equal("<table", editor.Text);
+            Assert.Equal(6, editor.SelectionStart);
+            Assert.False(editor.Controls.Contains(Popup));
+            Type(" padd\r");
+            Assert.Equal("<table padding", editor.Text);
+            Type(" tz\r");
+            Assert.Equal("<table padding tz", editor.Text);
+            Assert.False(editor.Controls.Contains(Popup));
+        }
+
+        [Fact]
+        public void AClickOnAnItemAcceptsIt()
+        {
+            Type("<t");
+            Click(1);
+            Assert.Equal("<table", editor.Text);
+            Assert.Equal(6, editor.SelectionStart);
+            Type(" tz");
+            Click(1);
+            Assert.Equal("<table tz", editor.Text);
+            Assert.False(editor.Controls.Contains(Popup));
+        }
+
+        [Fact]
+        public void GreaterThanInThePopupCompletesTheTypedTag()
+        {
+            Type("<t>");
+            Assert.Equal("<title></title>", editor.Text);
+            Assert.Equal(7, editor.SelectionStart);
+            editor.Text = "";
+            Type("<img src=\"a\">");
+            Assert.DoesNotContain("</i>", editor.Text);
+            editor.Text = "";
+            Type("<si>");
+            Assert.DoesNotContain("</", editor.Text);
+        }
+
+        [Fact]
+        public void GreaterThanAfterATagNameAddsItsEndTag()
+        {
+            Type("<b\x1b>");
+            Assert.Equal("<b></b>", editor.Text);
+            Assert.Equal(3, editor.SelectionStart);
+            Type("<li\x1b>");
+            Assert.Equal("<b><li></b>", editor.Text);
+        }
+
+        [Fact]
+        public void AClosingTagGetsNoSecondEndTag()
+        {
+            Type("</b\x1b><i\x1b>");
+            Assert.Equal("</b><i></i>", editor.Text);
+        }
+
+        [Fact]
+        public void BracketsAndQuotesGetTheirPartner()
+        {
+            Type("([\"')");
+            Assert.Equal("([\"')'\"])", editor.Text);
+            Assert.Equal(5, editor.SelectionStart);
+        }
+
+        [Fact]
+        public void ThePopupClosesAndTheEditorTakesTheKeysBack()
+        {
+            Type("t,(");
+            Assert.Equal("t,()", editor.Text);
+            Type("t");
+            Key(Keys.Left, '\0');
+            Assert.False(editor.Controls.Contains(Popup));
+            Type("t");
+            Send(editor, 0x201, 1, 5 << 16 | 300);
+            Send(editor, 0x202, 0, 5 << 16 | 300);
+            Assert.False(editor.Controls.Contains(Popup));
+            Type("t");
+            editor.Text = "";
+            Assert.False(editor.Controls.Contains(Popup));
+            editor.Text = new string('\n', 60);
+            editor.SelectionStart = 0;
+            Type("t");
+            editor.SelectionStart = 60;
+            editor.ScrollToCaret();
+            Application.DoEvents();
+            Assert.False(editor.Controls.Contains(Popup));
+            Type("(");
+            Assert.Contains("()", editor.Text);
         }
 
         [Fact]
@@ -97,20 +232,6 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Type("\r>y\r</p\x1b>");
             Assert.Equal("<th>y\n</p></th>", editor.Text);
             Assert.Equal(10, editor.SelectionStart);
-            editor.Text = "";
-            Type("<b\x1b></b\x1b>");
-            Assert.Equal("<b></b></b>", editor.Text);
-        }
-
-        [Fact]
-        public void GreaterThanInThePopupCompletesTheTypedTag()
-        {
-            Type("<t>");
-            Assert.Equal("<title></title>", editor.Text);
-            Assert.Equal(7, editor.SelectionStart);
-            editor.Text = "";
-            Type("<img src=\"a\">");
-            Assert.DoesNotContain("</i>", editor.Text);
         }
 
         [Fact]
@@ -121,8 +242,12 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
         }
 
         [Fact]
-        public void BackspaceInTheEditorTrimsTheTagName()
+        public void BackspaceHandsTheKeyboardBackAndTrimsTheTagName()
         {
+            Type("t\b");
+            Assert.True(editor.Focused && editor.Controls.Contains(Popup));
+            Assert.Equal("t", editor.Text);
+            editor.Text = "";
             Type("<dx\x1b\biv\x1b>");
             Assert.Equal("<div></div>", editor.Text);
             Assert.Equal(5, editor.SelectionStart);
