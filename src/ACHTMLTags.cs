@@ -29,8 +29,8 @@ namespace AutoCompleteHTMLTags_CSharp
         public static bool Is_LessThanKeyPressed = false;
         public static bool Is_GreaterThanKeyPressed = false;
         /// <summary>
-        /// Set whenever a closing bracket or quote was inserted automatically; the arrow-key
-        /// handlers keep EnteredString while it is set.
+        /// Set whenever a closing bracket or quote was inserted automatically; the next arrow key
+        /// keeps EnteredString and clears it.
         /// </summary>
         public static bool Is_AutoCompleteCharacterPressed = false;
         public static string CompleteBox_EnteredString = "";
@@ -506,37 +506,37 @@ namespace AutoCompleteHTMLTags_CSharp
                     }
                     break;
                 case Keys.Up:
-                    // Moving the caret drops the gathered name unless the last key was an
+                    // Moving the caret drops the gathered name, except for the first move after an
                     // auto-closed bracket or quote.
                     if (!Is_AutoCompleteCharacterPressed)
                     {
                         EnteredString = "";
-                        Is_AutoCompleteCharacterPressed = false;
                     }
+                    Is_AutoCompleteCharacterPressed = false;
                     Is_SpaceBarKeyPressed = false;
                     break;
                 case Keys.Down:
                     if (!Is_AutoCompleteCharacterPressed)
                     {
                         EnteredString = "";
-                        Is_AutoCompleteCharacterPressed = false;
                     }
+                    Is_AutoCompleteCharacterPressed = false;
                     Is_SpaceBarKeyPressed = false;
                     break;
                 case Keys.Left:
                     if (!Is_AutoCompleteCharacterPressed)
                     {
                         EnteredString = "";
-                        Is_AutoCompleteCharacterPressed = false;
                     }
+                    Is_AutoCompleteCharacterPressed = false;
                     Is_SpaceBarKeyPressed = false;
                     break;
                 case Keys.Right:
                     if (!Is_AutoCompleteCharacterPressed)
                     {
                         EnteredString = "";
-                        Is_AutoCompleteCharacterPressed = false;
                     }
+                    Is_AutoCompleteCharacterPressed = false;
                     Is_SpaceBarKeyPressed = false;
                     break;
                 case Keys.Return:

@@ -175,6 +175,12 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Assert.Equal(3, editor.SelectionStart);
             Type("<li\x1b>");
             Assert.Equal("<b><li></b>", editor.Text);
+            editor.Text = "";
+            Type("(<b\x1b");
+            Key(Keys.Left, '\0');
+            Key(Keys.Left, '\0');
+            Type(">");
+            Assert.Equal("(><b)", editor.Text);
         }
 
         [Fact]
