@@ -274,12 +274,9 @@ namespace AutoCompleteHTMLTags_CSharp
                     break;
                 case @"""":
                     Is_AutoCompleteCharacterPressed = true;
-                    // For the double quote the caret is reset after scrolling, so the view scrolls
-                    // to where the reset caret lands from the text assignment, not to the new
-                    // caret.
                     this.Text = this.Text.Insert(strlength, "\"");
-                    this.ScrollToCaret();
                     this.SelectionStart = strlength;
+                    this.ScrollToCaret();
                     break;
                 case "'":
                     this.Text = this.Text.Insert(strlength, "'");
