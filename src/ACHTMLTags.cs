@@ -1000,6 +1000,12 @@ namespace AutoCompleteHTMLTags_CSharp
                                 this.SelectionStart = strlength + tagRest.Length + 1;
                             }
                         }
+                        // An item that is not a listed tag gets only the typed ">".
+                        if (!tagslist.Contains(strCompbox_item))
+                        {
+                            this.Text = this.Text.Insert(strlength, ">");
+                            this.SelectionStart = strlength + 1;
+                        }
                         EnteredKey = "";
                     }
                     break;

@@ -164,7 +164,10 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Assert.DoesNotContain("</i>", editor.Text);
             editor.Text = "";
             Type("<si>");
-            Assert.DoesNotContain("</", editor.Text);
+            Assert.Equal("<si>", editor.Text);
+            editor.Text = "";
+            Type("<bo>");
+            Assert.Equal("<body></body>", editor.Text);
         }
 
         [Fact]
