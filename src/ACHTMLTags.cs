@@ -990,18 +990,19 @@ namespace AutoCompleteHTMLTags_CSharp
                         strlength = this.SelectionStart;
                         for (int j = 0; j < tagslist.Length; j++)
                         {
-                            if (tagslist[j] == strCompbox_item)
+                            if (tagslist[j] == strCompbox_item && strCompbox_item.StartsWith(EnteredKey))
                             {
                                 // The rest follows the letters typed since the popup opened.
                                 // Example: typed "ta", selected "table" gives tagRest "ble",
                                 // inserts "ble></table>", and the caret goes right after the ">".
-                                tagRest = strCompbox_item.StartsWith(EnteredKey) ? strCompbox_item.Remove(0, EnteredKey.Length) : strCompbox_item;
+                                tagRest = strCompbox_item.Remove(0, EnteredKey.Length);
                                 this.Text = this.Text.Insert(strlength, tagRest + "></" + strCompbox_item + ">");
                                 this.SelectionStart = strlength + tagRest.Length + 1;
                             }
                         }
-                        // An item that is not a listed tag gets only the typed ">".
-                        if (!tagslist.Contains(strCompbox_item))
+                        // An item that is not a listed tag, or that does not start with the typed
+                        // text, gets only the typed ">".
+                        if (!tagslist.Contains(strCompbox_item) || !strCompbox_item.StartsWith(EnteredKey))
                         {
                             this.Text = this.Text.Insert(strlength, ">");
                             this.SelectionStart = strlength + 1;

@@ -166,6 +166,9 @@ namespace AutoCompleteHTMLTags_CSharp.Tests
             Type("<si>");
             Assert.Equal("<si>", editor.Text);
             editor.Text = "";
+            Type("<tbody>");
+            Assert.Equal("<tbody>", editor.Text);
+            editor.Text = "";
             Type("<bo>");
             Assert.Equal("<body></body>", editor.Text);
         }
