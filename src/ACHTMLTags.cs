@@ -86,8 +86,8 @@ namespace AutoCompleteHTMLTags_CSharp
             {
                 // The colour is kept in a static field, so setting it on one instance changes the
                 // value every instance's getter returns.
-                backcolor = (Color)value;
-                CodeCompleteBox.BackColor = (Color)value;
+                backcolor = value;
+                CodeCompleteBox.BackColor = value;
                 this.Invalidate();
             }
         }
@@ -102,8 +102,8 @@ namespace AutoCompleteHTMLTags_CSharp
             }
             set
             {
-                forecolor = (Color)value;
-                CodeCompleteBox.ForeColor = (Color)value;
+                forecolor = value;
+                CodeCompleteBox.ForeColor = value;
                 this.Invalidate();
             }
         }
@@ -157,7 +157,7 @@ namespace AutoCompleteHTMLTags_CSharp
             // font give 10 + 30 + 9 = 49; more than 15 items are capped at 10 + 200 + font size.
             int height = 10;
             int CharacterHeight = (int)this.Font.Size;
-            int ItemsCount = (int)CodeCompleteBox.Items.Count;
+            int ItemsCount = CodeCompleteBox.Items.Count;
             switch (ItemsCount)
             {
                 case 0:
@@ -228,7 +228,7 @@ namespace AutoCompleteHTMLTags_CSharp
             {
                 // Replaces the array reference; the popup picks up the new list only on the next
                 // letter typed.
-                keywordslist = (string[])value;
+                keywordslist = value;
                 this.Invalidate();
             }
         }
@@ -243,7 +243,7 @@ namespace AutoCompleteHTMLTags_CSharp
             }
             set
             {
-                tagslist = (string[])value;
+                tagslist = value;
                 this.Invalidate();
             }
         }
