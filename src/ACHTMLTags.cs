@@ -719,13 +719,13 @@ namespace AutoCompleteHTMLTags_CSharp
             Int32 strlength;
             string strCompbox_item;
             string tagRest;
-            // Enter (13), space (32), Escape (27) and Backspace (8); Backspace returns focus to
-            // the editor and leaves the popup open.
-            if (Convert.ToInt32(e.KeyChar) == 13 || Convert.ToInt32(e.KeyChar) == 32 || Convert.ToInt32(e.KeyChar) == 27 || Convert.ToInt32(e.KeyChar) == 8)
+            // Enter, space, Escape and Backspace; Backspace returns focus to the editor and leaves
+            // the popup open.
+            if (e.KeyChar == (char)Keys.Return || e.KeyChar == (char)Keys.Space || e.KeyChar == (char)Keys.Escape || e.KeyChar == (char)Keys.Back)
             {
-                if (Convert.ToInt32(e.KeyChar) == 8)
+                if (e.KeyChar == (char)Keys.Back)
                     this.Focus();
-                else if (Convert.ToInt32(e.KeyChar) != 8)
+                else if (e.KeyChar != (char)Keys.Back)
                 {
                     if (isCodeCompleteBoxAdded)
                     {
